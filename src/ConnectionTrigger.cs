@@ -1,0 +1,27 @@
+using System;
+#if MAIN
+using Gurock.SmartInspect;
+using Gurock.SmartInspect.SDK;
+#endif
+
+namespace Gurock.SmartInspect.Router {
+
+	public class ConnectionTrigger : ITrigger {
+
+		public String Expand(IClient client) {
+			return client.Connection;
+		}
+
+		public String Name {
+			get {
+				return NAME;
+			}
+		}
+
+        #region Member
+
+        private const String NAME = "%connection%";
+
+        #endregion
+    }
+}

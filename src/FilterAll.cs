@@ -1,0 +1,32 @@
+using System;
+#if MAIN
+using Gurock.SmartInspect;
+using Gurock.SmartInspect.SDK;
+#endif
+
+namespace Gurock.SmartInspect.Router {
+	public class FilterAll : FilterGroup {
+
+		public override Boolean Accepts(IClient client) {
+			Logging.Filter.EnterMethod(this, "Accepts");
+
+			Boolean accepts = true;
+
+			if (Filters.Count > 0) {
+				foreach (IFilter filter in Filters) {
+					if (!filter.Accepts(client)) {
+						accepts = false;
+						break;
+					}
+				}
+			} else {
+				Logging.Filter.LogWarning("No filters");
+			}
+			
+			Logging.Filter.LogBool("accepts", accepts);
+			Logging.Filter.LeaveMethod(this, "Accepts");
+
+			return accepts;
+		}
+	}
+}
