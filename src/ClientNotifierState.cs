@@ -1,0 +1,9 @@
+namespace Gurock.SmartInspect.Router {
+
+	public enum ClientNotifierState {
+		Unstarted,
+		Running,
+		Stopping,
+		Stopped
+	}
+}

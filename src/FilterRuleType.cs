@@ -1,0 +1,7 @@
+namespace Gurock.SmartInspect.Router {
+
+	public enum FilterRuleType {
+		Allow,
+		Deny
+	}
+}

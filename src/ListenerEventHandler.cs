@@ -1,0 +1,4 @@
+namespace Gurock.SmartInspect.Router {
+
+	public delegate void ListenerEventHandler(object sender, ListenerEventArgs args);
+}
