@@ -28,7 +28,7 @@ namespace Gurock.SmartInspect.Router.Tests {
 			string list = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
 			Run("/INSTALL", list);
-			Assert.Equal(new[] { "SmartInspectRouter\tSmartInspect Router\t" + Application.Path + "\tLocalSystem" },
+			Assert.Equal(new[] { Application.Name + "\t" + Application.Caption + "\t" + Application.Path + "\tLocalSystem" },
 				File.ReadAllLines(list));
 
 			Run("/uninstall", list);
