@@ -145,13 +145,12 @@ namespace Gurock.SmartInspect.Router {
 		#region Accept
 
 		/// <summary>
-		/// The notifier is started before it is registered, so a packet or disconnect can arrive
-		/// before AddNotifier attaches handlers. RemoveNotifier is harmless on an unlisted
-		/// notifier.
+		/// The notifier is registered before it is started, so no packet or disconnect can arrive
+		/// before AddNotifier attaches handlers.
 		/// </summary>
 		protected void Accept(ClientNotifier notifier) {
-			notifier.Start();
 			AddNotifier(notifier);
+			notifier.Start();
 		}
 
 		#endregion
