@@ -104,17 +104,23 @@ namespace Gurock.SmartInspect.Router {
 
 					disposed = true;
 				} catch (Exception e) {
+					stream.Close();
 					this.DoError(e);
 				}
 
 				// After every connection or error except disposal, a new instance is opened under
-				// the listener lock, so a Stop in progress cannot interleave with it.
+				// the listener lock, so a Stop in progress cannot interleave with it; a Stop that
+				// came first has closed the stream and waits for SetStopped.
 				if (!disposed) {
 					Exception error = null;
 
 					this.Lock();
 					try {
-						this.ImplStart();
+						if (this.State == ListenerState.Stopping) {
+							this.SetStopped();
+						} else {
+							this.ImplStart();
+						}
 					} catch (Exception e) {
 						// If the restart fails, no accept is pending. A later Stop then finds a
 						// null stream and calls SetStopped directly.

@@ -208,10 +208,16 @@ namespace Gurock.SmartInspect.Router
                     {
                         removed = true;
                         m_Gateways.Remove(gateway);
-                        // The key is recomputed from the client, so it must expand to the same
-                        // value it did in AddClient or the table entry is left behind.
-                        m_TriggersTable.Remove(
-                            ExpandTriggers(client));
+                        // The entry is found by its gateway, since the triggers may have changed
+                        // since AddClient.
+                        foreach (KeyValuePair<string, Gateway> entry in m_TriggersTable)
+                        {
+                            if (entry.Value == gateway)
+                            {
+                                m_TriggersTable.Remove(entry.Key);
+                                break;
+                            }
+                        }
                     }
                 }
             }

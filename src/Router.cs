@@ -212,8 +212,9 @@ namespace Gurock.SmartInspect.Router
                     m_State = RouterState.Stopping;
                     // Snapshots let listeners and routes be stopped outside the lock, since their
                     // event handlers take the same lock.
-                    listeners = new List<IListener>(m_Listeners);
-                    routes = new List<IRoute>(m_Routes);
+                    // A router without listeners or routes gets empty snapshots.
+                    listeners = m_Listeners != null ? new List<IListener>(m_Listeners) : new List<IListener>();
+                    routes = m_Routes != null ? new List<IRoute>(m_Routes) : new List<IRoute>();
                 }
             }
 

@@ -53,9 +53,10 @@ namespace Gurock.SmartInspect.Router {
 
 			if (listener != null) {
 				Boolean disposed = false;
+				Socket socket = null;
 
 				try {
-					Socket socket = listener.EndAcceptSocket(result);
+					socket = listener.EndAcceptSocket(result);
 					// The connection is handed to the notifier, which owns it from here.
 					this.Accept(new ClientNotifier(new LogStream(new NetworkStream(socket, true), m_Banner),
 						new TcpClient(socket.RemoteEndPoint)));
@@ -64,6 +65,10 @@ namespace Gurock.SmartInspect.Router {
 
 					disposed = true;
 				} catch (Exception e) {
+					if (socket != null) {
+						socket.Close();
+					}
+
 					this.DoError(e);
 				}
 

@@ -28,7 +28,8 @@ namespace Gurock.SmartInspect.Router.Tests {
 			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 			Directory.CreateDirectory(dir);
 			Route route = new Route("text(filename=" + dir + "/%appname%.txt)");
-			route.AddTrigger(new ApplicationTrigger());
+			ApplicationTrigger trigger = new ApplicationTrigger();
+			route.AddTrigger(trigger);
 
 			IClient first = Client("A"), second = Client("A"), other = Client("B");
 			route.AddClient(first);
@@ -53,6 +54,16 @@ namespace Gurock.SmartInspect.Router.Tests {
 
 			route.Reset();
 			Assert.False(IsOpen(Path.Combine(dir, "B.txt")));
+
+			// A trigger removed while a client is connected still lets its gateway go with it.
+			route.AddClient(first);
+			route.RemoveTrigger(trigger);
+			route.RemoveClient(first);
+			route.AddTrigger(trigger);
+			route.AddClient(second);
+			Forward(route, second, "four");
+			route.Reset();
+			Assert.EndsWith("Main: four", File.ReadAllText(a).Trim());
 		}
 
 		[Fact]

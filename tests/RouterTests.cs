@@ -14,6 +14,11 @@ namespace Gurock.SmartInspect.Router.Tests {
 			router.Start();
 			Assert.Equal(RouterState.Started, router.State);
 			Assert.Throws<RouterException>(() => router.Start());
+
+			// A router without listeners stops and starts again.
+			router.Stop();
+			Assert.Equal(RouterState.Stopped, router.State);
+			router.Start();
 		}
 	}
 }
