@@ -45,9 +45,7 @@ namespace Gurock.SmartInspect.Router {
 
 		private static string GetApplicationDataFile(string extension) {
 			string name = System.IO.Path.GetFileName(Application.Path);
-			string path = System.IO.Path.Combine(Path, System.IO.Path.ChangeExtension(name, extension));
-
-			return path;
+			return System.IO.Path.Combine(Path, System.IO.Path.ChangeExtension(name, extension));
 		}
 
 		private static string GetApplicationFile(string extension) {

@@ -72,9 +72,7 @@ namespace Gurock.SmartInspect.Router {
 		private void ForEach(Action<Protocol> action) {
 			for (Int32 i = 0; i < m_Protocols.Count; i++) {
 				try {
-					Protocol protocol = m_Protocols[i];
-				
-					action(protocol);
+					action(m_Protocols[i]);
 				} catch (ProtocolException e) {
 					this.DoError(e);
 				}

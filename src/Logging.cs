@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Gurock.SmartInspect.SDK;
 
 namespace Gurock.SmartInspect.Router {
@@ -61,9 +60,6 @@ namespace Gurock.SmartInspect.Router {
 		/// For example, the whole error log is capped near 25MB.
 		/// </summary>
 		private static String GetConnections() {
-		    var name = Path.GetFileName(Application.Path);
-            var path = ApplicationData.Path;
-
             var builder = new ConnectionsBuilder();
 			builder.BeginProtocol("file");
 			builder.AddOption("filename", ApplicationData.Log);

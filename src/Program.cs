@@ -28,13 +28,11 @@ namespace Gurock.SmartInspect.Router
             // runs as a service.
             if (args != null && args.Length == 1)
             {
-                string path = Application.Path;
-
                 ServiceInfo info = new ServiceInfo()
                 {
                     ShortName = Application.Name,
                     DisplayName = Application.Caption,
-                    ServicePath = path,
+                    ServicePath = Application.Path,
                     ServiceUser = null
                 };
                 
