@@ -41,11 +41,11 @@ namespace Gurock.SmartInspect.Router {
 				if (m_Type == FilterRuleType.Deny) {
 					Logging.Filter.LogWarning("Denied!");
 
-					allowed = new Boolean?(false);
+					allowed = false;
 				} else {
 					Logging.Filter.LogMessage("Allowed");
 
-					allowed = new Boolean?(true);
+					allowed = true;
 				}
 			}
 
