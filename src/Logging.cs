@@ -50,7 +50,7 @@ namespace Gurock.SmartInspect.Router {
 
         private static void Configure() {
 			SiAuto.Si.Connections = GetConnections();
-			SiAuto.Si.AppName = Logging.m_AppName;
+			SiAuto.Si.AppName = Logging.APP_NAME;
 			SiAuto.Si.Enabled = true;
         }
 				
@@ -105,7 +105,7 @@ namespace Gurock.SmartInspect.Router {
         
         #region Member
 
-        private const String m_AppName = "SmartInspect Router";
+        private const String APP_NAME = "SmartInspect Router";
 
         #endregion
     }
